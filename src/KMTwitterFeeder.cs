@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class
+	KMTwitterFeeder : MonoBehaviour
+{
+
+		private static KMTwitterFeeder
+				_instance = null;
+}

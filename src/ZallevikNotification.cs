@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ZallevikNotification : MonoBehaviour {
+	
+    /// <summary>
+    /// Does nothing; callers get no notification scheduled.
+    /// </summary>
+    public static void AddLocalNotification(int delay, string actionText, string bodyText)
+    {
+    }
+}
