@@ -6,8 +6,8 @@ public class KMClaimAchievementsMission: KMMission
 
     public override void CheckObjectives()
     {
-        // Strictly greater: with _count 3 a fourth achievement is needed.
-        if (KMPlayer.instance.completedAchievements.Count > _count)
+        // Done once at least _count achievements are completed, like the other counting missions.
+        if (KMPlayer.instance.completedAchievements.Count >= _count)
         {
             isDone = true;
         }

@@ -24,7 +24,7 @@ public class KMColdWater : KMPowerup
     void FixedUpdate()
     {
         // Lower levels slow toys each physics step instead of freezing them.
-        if (level == Level.DEFAULT || level == Level.UPGRADE1)
+        if (level == Level.BASIC || level == Level.UPGRADE1)
         {
             foreach (KMToy toy in KMStage.instance.toys)
             {

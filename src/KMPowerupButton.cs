@@ -30,6 +30,7 @@ public class KMPowerupButton : MonoBehaviour
         KMPlayer.instance.event_KMPlayer_PowerupsChanged += new KMPlayer.KMPlayer_PowerupsChanged(handler_KMPlayer_PowerupsChanged);
         KMPlayer.instance.event_KMPlayer_AllDataChanged += new KMPlayer.KMPlayer_AllDataChanged(handler_KMPlayer_AllDataChanged);
         KMImportantObjects.instance.hook.event_KMHook_MoveDirectionChanged += new KMHook.KMHook_MoveDirectionChanged(handler_KMHook_MoveDirectionChanged);
+        KMImportantObjects.instance.hook._itemCollector.event_KMHook_PowerupCaught += new KMItemCollector.KMHook_PowerupCaught(handler_KMHook_PowerupCaught);
     }
 
     private void handler_KMHook_PowerupCaught(KMFloatingPowerup floatingPowerup)
@@ -51,7 +52,7 @@ public class KMPowerupButton : MonoBehaviour
 
     private void handler_KMHook_MoveDirectionChanged(KMHook.MoveDirection moveDirection)
     {
-        if (moveDirection == KMHook.MoveDirection.DOWN)
+        if (moveDirection == KMHook.MoveDirection.Descend)
         {
             _tweenPosition.PlayReverse();
         }
