@@ -251,7 +251,7 @@ public static class GameScene
         stage._coinsParentGO = Node("Spawned", world);
         stage._toyPFs = _toyPFs;
         stage._coinPFs = _coinPFs;
-        stage._coinsInAKind = 5;
+        stage._coinsInAKind = 8;
         KMMine mine = Prefab(Collectible<KMMine>("Mine", 0.4f));
         mine._minimalDepth = 8;
         mine._maximalDepth = 30;
@@ -809,7 +809,6 @@ public static class GameScene
         item._nameLabels = new[] { Label(itemGO, "Name") };
         item._priceLabel = Label(itemGO, "Price");
         item._descriptionLabel = Label(itemGO, "Description");
-        item._buyLabel = Label(itemGO, "Action");
         item._maxedLabel = Label(itemGO, "Maxed", "MAXED");
         item._levelGrid5Sprite = Sprite(itemGO, "LevelGrid5");
         item._level5Sprites = Enumerable.Range(1, 5).Select(i => Sprite(item._levelGrid5Sprite.gameObject, "Level" + i)).ToArray();
@@ -819,6 +818,7 @@ public static class GameScene
         item._level2Sprites = Enumerable.Range(1, 2).Select(i => Sprite(item._levelGrid2Sprite.gameObject, "Level" + i)).ToArray();
         item._powerupSprite = Sprite(itemGO, "Icon", null, _powerupsAtlas);
         item._buySprite = Button(itemGO, "Buy", item, "BuyPowerup").AddComponent<UISprite>();
+        item._buyLabel = Label(item._buySprite.gameObject, "Action");
         item._coinSprite = Sprite(itemGO, "CoinIcon");
         item._buyMorePanel = shop._buyMorePanel;
         item._buyMoreTweener = shop._buyMoreTweener;

@@ -9,9 +9,10 @@ using UnityEngine;
 
 public static class Player
 {
-    /// <summary>Runs one command line; returns what it prints. False in `running` after quit.</summary>
-    public static bool running = true;
+    /// <summary>Set once the game has quit.</summary>
+    public static bool quit;
 
+    /// <summary>Runs one command line; returns what it prints.</summary>
     public static string Run(string line)
     {
         line = line.Trim();
@@ -54,7 +55,7 @@ public static class Player
                 return Screen();
             case "quit":
                 Application.Quit();
-                running = false;
+                quit = true;
                 return "quit\n";
         }
         return "unknown command: " + line + "\n";
@@ -62,15 +63,15 @@ public static class Player
 
     static string QuitIfAsked()
     {
-        if (Application.quitRequested && running)
+        if (Application.quitRequested && !quit)
         {
-            running = false;
+            quit = true;
             return "the game quit\n";
         }
         return string.Empty;
     }
 
-    /// <summary>A tap reaches a wired button by its name (or a path ending in it, as "0 mission/Skip").</summary>
+    /// <summary>A tap reaches a wired button by its name, a path ending in it ("2/Buy") or its number ("Buy#2").</summary>
     static string Tap(string name)
     {
         return Send(UIButtonMessage.Trigger.OnClick, name);
@@ -78,9 +79,21 @@ public static class Player
 
     static string Send(UIButtonMessage.Trigger trigger, string name)
     {
+        // "Buy#2" is the second visible button named Buy.
+        int number = 1;
+        int hash = name == null ? -1 : name.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out number))
+        {
+            name = name.Substring(0, hash);
+        }
         List<UIButtonMessage> buttons = UnityEngine.Object.FindObjectsOfType<UIButtonMessage>()
             .Where(b => b.trigger == trigger && b.gameObject.activeInHierarchy && (name == null || Path(b.gameObject).EndsWith("/" + name)))
             .ToList();
+        if (hash > 0)
+        {
+            GameObject numbered = buttons.Select(b => b.gameObject).Distinct().ElementAtOrDefault(number - 1);
+            buttons = buttons.Where(b => b.gameObject == numbered).ToList();
+        }
         if (buttons.Count == 0)
         {
             return "no visible button " + (name ?? trigger.ToString()) + "\n";
@@ -88,7 +101,7 @@ public static class Player
         GameObject buttonGO = buttons[0].gameObject;
         if (buttons.Any(b => b.gameObject != buttonGO))
         {
-            return "several buttons named " + name + ": " + string.Join(", ", buttons.Select(b => Path(b.gameObject)).Distinct()) + "\n";
+            return "several buttons named " + name + ": " + string.Join(", ", buttons.Select(b => Path(b.gameObject)).Distinct()) + " (add #1, #2, ...)\n";
         }
         BoxCollider collider = buttonGO.GetComponent<BoxCollider>();
         // As NGUI routes touches, the UI camera of the button's layer decides whether it takes them.
@@ -112,6 +125,12 @@ public static class Player
             path = "/" + t.gameObject.name + path;
         }
         return path;
+    }
+
+    static Transform Holder(UILabel label)
+    {
+        Transform parent = label.transform.parent != null ? label.transform.parent : label.transform;
+        return parent.GetComponent<UIButtonMessage>() != null && parent.parent != null ? parent.parent : parent;
     }
 
     static bool Visible(Component component)
@@ -142,10 +161,18 @@ public static class Player
         KMTweenedPanel panel = controller != null ? controller.actualPanel : null;
         screen.AppendLine("== screen: " + (panel != null ? panel.name : "(no panel yet)") + (Time.timeScale == 0 ? " (paused)" : string.Empty)
             + string.Format(CultureInfo.InvariantCulture, " at {0:0.00} s", Time.unscaledTime));
-        foreach (IGrouping<GameObject, UILabel> labels in UnityEngine.Object.FindObjectsOfType<UILabel>()
-            .Where(l => Visible(l) && !string.IsNullOrEmpty(l.text)).GroupBy(l => l.transform.parent != null ? l.transform.parent.gameObject : l.gameObject))
+        KMHook hook = UnityEngine.Object.FindObjectOfType<KMHook>();
+        if (hook != null)
         {
-            screen.AppendLine("  " + labels.Key.name + ": " + string.Join(" | ", labels.Select(l => l.name + "=" + l.text.Replace("\n", " ").Replace("\r", string.Empty))));
+            screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "  bathtub: hook {0} at ({1:0.0}, {2:0.0}), water surface at {3:0.0}, {4} toys and {5} coins in the water",
+                hook.moveDirection, hook.transform.position.x, hook.transform.position.y, KMWater.instance.WaterSurface(), KMStage.instance.toys.Count, KMStage.instance.coins.Count));
+        }
+        // Labels are shown by the object that holds them; a button's own label goes with the button.
+        foreach (IGrouping<GameObject, UILabel> labels in UnityEngine.Object.FindObjectsOfType<UILabel>()
+            .Where(l => Visible(l) && !string.IsNullOrEmpty(l.text)).GroupBy(l => Holder(l).gameObject))
+        {
+            screen.AppendLine("  " + labels.Key.name + ": " + string.Join(" | ", labels.Select(l => (Holder(l) != l.transform.parent ? l.transform.parent.name + "." : string.Empty)
+                + l.name + "=" + l.text.Replace("\n", " ").Replace("\r", string.Empty))));
         }
         List<string> buttons = UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().Where(b => b.trigger == UIButtonMessage.Trigger.OnClick && Visible(b)
             && (b.GetComponent<BoxCollider>() == null || b.GetComponent<BoxCollider>().enabled)).Select(b => b.name).Distinct().ToList();
@@ -159,7 +186,9 @@ public static class Player
         }
         if (GUI.drawn.Count > 0)
         {
-            screen.AppendLine("  window: " + string.Join(" | ", GUI.drawn));
+            // A field's own label is left out: the field's name already says it.
+            screen.AppendLine("  window: " + string.Join(" | ", GUI.drawn.Where((d, i) => !(d.StartsWith("label: ") && i + 1 < GUI.drawn.Count
+                && GUI.drawn[i + 1].StartsWith("field: ") && GUI.drawn[i + 1].Contains(d.Substring(7) + " = ")))));
         }
         foreach (string record in Engine.TakeRecords())
         {

@@ -11,7 +11,7 @@ static class Program
         GameScene.Build();
         Console.WriteLine("The game's scene is loaded. Commands: wait SECONDS, tap BUTTON, key Escape, tilt X, touch down|up, gui TEXT, gui FIELD=VALUE, screen, quit");
         string line;
-        while (Player.running && (line = Console.ReadLine()) != null)
+        while (!Player.quit && (line = Console.ReadLine()) != null)
         {
             if (line.Trim().Length > 0 && !line.TrimStart().StartsWith("#"))
             {
@@ -19,7 +19,7 @@ static class Program
             }
             Console.Write(Player.Run(line));
         }
-        if (Player.running)
+        if (!Player.quit)
         {
             Console.Write(Player.Run("quit"));
         }

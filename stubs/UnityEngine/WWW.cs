@@ -55,6 +55,7 @@ namespace UnityEngine
             {
                 error = e.Message;
             }
+            Engine.Record("www: " + (form == null ? "GET " : "POST ") + new Uri(url).AbsolutePath + (error == null ? " ok" : " failed: " + error));
         }
 
         public void Dispose() { }
