@@ -6,19 +6,6 @@ using Xunit;
 /// <summary>One test a job of GUIDE.md, played through the player's commands on the game's scene.</summary>
 public class JobTests : SceneTest
 {
-    /// <summary>Taps Play and accepts the first hints, until the hook dives with the game running.</summary>
-    protected static void DiveUnderWater()
-    {
-        Do("tap Play");
-        RunUntil(() => panel is KMGameplayTweenedPanel && KMImportantObjects.instance.hook.moveDirection == KMHook.MoveDirection.Descend, 10);
-        for (int accepted = 0; accepted < 2; accepted++)
-        {
-            RunUntil(() => Time.timeScale == 0, 5);
-            Do("tap Hint");
-            RunUntil(() => Time.timeScale == 1, 5);
-        }
-    }
-
     [Fact]
     public void StartUpPlaysTheIntroPreparesThePanelsAndLoadsTheRemoteProfile()
     {

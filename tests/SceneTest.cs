@@ -124,4 +124,24 @@ public abstract class SceneTest : IDisposable
         PlayUntil(() => panel is KMGameOverPanel, 180);
         return Do("wait 6", "screen");
     }
+
+    /// <summary>Taps Play and accepts the first hints, until the hook dives with the game running.</summary>
+    protected static void DiveUnderWater()
+    {
+        Do("tap Play");
+        RunUntil(() => panel is KMGameplayTweenedPanel && KMImportantObjects.instance.hook.moveDirection == KMHook.MoveDirection.Descend, 10);
+        for (int accepted = 0; accepted < 2; accepted++)
+        {
+            RunUntil(() => Time.timeScale == 0, 5);
+            Do("tap Hint");
+            RunUntil(() => Time.timeScale == 1, 5);
+        }
+    }
+
+    /// <summary>Puts an item of the water on the hook for the next physics step.</summary>
+    protected static void Catch(Component item)
+    {
+        item.transform.position = KMImportantObjects.instance.hook.transform.position;
+        Engine.Frame();
+    }
 }
