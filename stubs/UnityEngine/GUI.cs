@@ -14,8 +14,6 @@ namespace UnityEngine
     {
         public GUIStyle label = new GUIStyle();
         public GUIStyle button = new GUIStyle();
-        public GUIStyle box = new GUIStyle();
-        public GUIStyle textField = new GUIStyle();
     }
 
     public sealed class GUILayoutOption { }

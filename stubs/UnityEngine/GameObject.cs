@@ -14,7 +14,6 @@ namespace UnityEngine
         internal bool m_Prefab;
         readonly Transform m_Transform;
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
 

@@ -44,17 +44,6 @@ namespace UnityEngine
                 if (co.owner == this && co.name == methodName) Engine.StopRoutine(co);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in Engine.routines)
-                if (co.owner == this && co.routine == routine) Engine.StopRoutine(co);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) Engine.StopRoutine(routine);
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in Engine.routines)
@@ -75,8 +64,6 @@ namespace UnityEngine
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
 
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.name == methodName); }
-
-        public bool IsInvoking() { return Engine.invokes.Exists(i => i.owner == this); }
 
         public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.name == methodName); }
 

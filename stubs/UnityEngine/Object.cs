@@ -96,7 +96,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var go = new GameObject(source.m_Name) { m_Active = source.m_Active, layer = source.layer, tag = source.tag };
+            var go = new GameObject(source.m_Name) { m_Active = source.m_Active, layer = source.layer };
             map[source] = go;
             if (parent != null) go.transform.Attach(parent);
             foreach (Component c in source.m_Components)
@@ -169,7 +169,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
 }

@@ -31,7 +31,7 @@ namespace UnityEngine
             foreach (Collider2D c in Engine.colliders)
             {
                 if (c.destroyed || !c.enabled || !c.gameObject.Live()) continue;
-                var s = new Shape { collider = c, body = c.GetComponentInParent<Rigidbody2D>(), center = (Vector2)c.transform.position + c.offset };
+                var s = new Shape { collider = c, body = c.gameObject.GetComponentInParent<Rigidbody2D>(), center = (Vector2)c.transform.position + c.offset };
                 if (c is CircleCollider2D circle) { s.circle = true; s.radius = circle.radius; }
                 else if (c is BoxCollider2D box) s.half = box.size / 2;
                 float extent = s.circle ? s.radius : s.half.x;

@@ -50,15 +50,11 @@ namespace UnityEngine
     {
         [SerializeField] Vector3[] m_Positions = new Vector3[2];
 
-        public int positionCount { get { return m_Positions.Length; } }
-
         public void SetPosition(int index, Vector3 position)
         {
             if (index >= m_Positions.Length) System.Array.Resize(ref m_Positions, index + 1);
             m_Positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 
     public class TrailRenderer : Renderer { }
