@@ -285,6 +285,20 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
+    public void InTheEditorTheFakeGameCenterConnectsAndReadsScores()
+    {
+        Restart(editor: true);
+        StartGame();
+        Shows("PlayerName=editor_player", Do("wait 3", "screen"));
+        KMAbstractGameCenter.Score[] read = null;
+        KMGameCenterManager.instance.event_KMGameCenterManager_ScoresRead += scores => read = scores;
+        KMGameCenterManager.instance.EnableLeaderBoardReading(true);
+        Engine.Run(2.1f);
+        Assert.Equal(100, read.Length);
+        Assert.All(read, score => Assert.InRange(score._score, 1000, 9999));
+    }
+
+    [Fact]
     public void LibraryCallsReachTheServerAndDecodeItsJson()
     {
         Hashtable login = null;

@@ -35,9 +35,10 @@ public abstract class SceneTest : IDisposable
     }
 
     /// <summary>A new start of the game on the same PlayerPrefs file and server.</summary>
-    protected void Restart(bool showIntro = false)
+    protected void Restart(bool showIntro = false, bool editor = false)
     {
         Engine.Reset();
+        Application.isEditor = editor;
         foreach (Assembly assembly in new[] { typeof(KMPlayer).Assembly, typeof(GameScene).Assembly })
         {
             foreach (Type type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
