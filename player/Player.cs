@@ -165,7 +165,8 @@ public static class Player
         if (hook != null)
         {
             screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "  bathtub: hook {0} at ({1:0.0}, {2:0.0}), water surface at {3:0.0}, {4} toys and {5} coins in the water",
-                hook.moveDirection, hook.transform.position.x, hook.transform.position.y, KMWater.instance.WaterSurface(), KMStage.instance.toys.Count, KMStage.instance.coins.Count));
+                hook.moveDirection, hook.transform.position.x, hook.transform.position.y, KMWater.instance.WaterSurface(), KMStage.instance.toys.Count, KMStage.instance.coins.Count)
+                + string.Concat(KMStage.instance.toys.OfType<KMSpecialToy>().Select(t => string.Format(CultureInfo.InvariantCulture, ", special toy at ({0:0.0}, {1:0.0})", t.transform.position.x, t.transform.position.y))));
         }
         // Labels are shown by the object that holds them; a button's own label goes with the button.
         foreach (IGrouping<GameObject, UILabel> labels in UnityEngine.Object.FindObjectsOfType<UILabel>()
@@ -177,6 +178,15 @@ public static class Player
         List<string> buttons = UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().Where(b => b.trigger == UIButtonMessage.Trigger.OnClick && Visible(b)
             && (b.GetComponent<BoxCollider>() == null || b.GetComponent<BoxCollider>().enabled)).Select(b => b.name).Distinct().ToList();
         screen.AppendLine("  buttons: " + string.Join(", ", buttons));
+        // Pictures from an atlas on the current panel, unless a texture drawn above covers them.
+        List<string> pictures = UnityEngine.Object.FindObjectsOfType<UISprite>().Where(p => p.atlas != null && !string.IsNullOrEmpty(p.spriteName)
+            && Visible(p) && panel != null && Path(p.gameObject).StartsWith(Path(panel.gameObject) + "/")
+            && !p.transform.parent.GetComponentsInChildren<UITexture>().Any(t => t.transform.parent == p.transform.parent && Visible(t) && t.depth > p.depth))
+            .Select(p => p.spriteName).Distinct().ToList();
+        if (pictures.Count > 0)
+        {
+            screen.AppendLine("  pictures: " + string.Join(", ", pictures));
+        }
         List<string> widgets = UnityEngine.Object.FindObjectsOfType<UIToggle>().Where(Visible).Select(t => t.name + (t.value ? " on" : " off"))
             .Concat(UnityEngine.Object.FindObjectsOfType<UIProgressBar>().Where(Visible).Select(b => string.Format(CultureInfo.InvariantCulture, "{0} {1:0%}", b.name, b.value)))
             .ToList();
