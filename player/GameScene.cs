@@ -695,7 +695,6 @@ public static class GameScene
         GameObject touchArea = Node("TouchArea", go);
         Wire(touchArea, _speedController, "TouchStarted", UIButtonMessage.Trigger.OnPress);
         Wire(touchArea, _speedController, "TouchFinished", UIButtonMessage.Trigger.OnRelease);
-        List<Collider> pausedColliders = new List<Collider> { pause.GetComponent<BoxCollider>() };
         foreach (KMPowerup powerup in _powerupPFs.Where(p => p._isCollectible))
         {
             KMPowerupButton button = Add<KMPowerupButton>(powerup._id + "Button", go);
@@ -706,9 +705,8 @@ public static class GameScene
             button._tweenPosition = Tween<TweenPosition>(button.gameObject, 0.3f);
             button._tweenPosition.to = new Vector3(-100, 0);
             button._label = Label(button.gameObject, "Countdown");
-            pausedColliders.Add(button._powerupSprite.collider);
         }
-        gameplay._colliderDisabledByPause = pausedColliders.ToArray();
+        gameplay._colliderDisabledByPause = new Collider[] { pause.GetComponent<BoxCollider>() };
         KMPowerupCounter counter = Add<KMPowerupCounter>("PowerupCounter", go);
         counter._label = Label(counter.gameObject, "PowerupTime");
         counter._sprite = Sprite(counter.gameObject, "PowerupIcon");
