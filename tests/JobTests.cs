@@ -31,6 +31,7 @@ public class JobTests : SceneTest
         KMGameSession session = KMPlayer.instance.gameSession;
         Assert.True(session.collectedLightToys + session.collectedMediumToys + session.collectedHeavyToys > 0);
         Shows("GameOverPanel: Points=" + session.totalScore + " | Coins=" + session.collectedGoldValue, round);
+        DoesNotShow("error:", round);
         Assert.Equal(session.totalScore, KMPlayer.instance.highScore);
     }
 
