@@ -38,21 +38,20 @@ public static class GameScene
     }
 
     /// <summary>A button wired as the game's buttons are: a collider and a message to a target.</summary>
-    static GameObject Button(GameObject parent, string name, Component target, string method, bool active = true)
+    static GameObject Button(GameObject parent, string name, Component target, string method)
     {
-        GameObject go = Node(name, parent, active);
+        GameObject go = Node(name, parent);
         go.AddComponent<BoxCollider>();
         Wire(go, target, method);
         return go;
     }
 
-    static UIButtonMessage Wire(GameObject go, Component target, string method, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
+    static void Wire(GameObject go, Component target, string method, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
     {
         UIButtonMessage message = go.AddComponent<UIButtonMessage>();
         message.target = target.gameObject;
         message.functionName = method;
         message.trigger = trigger;
-        return message;
     }
 
     static T Tween<T>(GameObject go, float duration) where T : UITweener
