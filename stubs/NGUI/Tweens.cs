@@ -186,15 +186,6 @@ public class TweenPosition : UITweener
     {
         position = Vector3.Lerp(from, to, factor);
     }
-
-    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-    {
-        TweenPosition comp = Begin<TweenPosition>(go, duration);
-        comp.from = comp.position;
-        comp.to = pos;
-        comp.Started();
-        return comp;
-    }
 }
 
 public class TweenColor : UITweener
