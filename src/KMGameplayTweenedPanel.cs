@@ -507,6 +507,7 @@ public class KMGameplayTweenedPanel : KMTweenedPanel
             col.enabled = false;
         }
         pauseObjects(false);
+        KMPanelController.instance.enableInput();
         _gameplay.QuitGameplay();
         TweenAlpha.Begin(_blackPage.gameObject, 0.1f, 1.0f);
         _mainMenuPanel.ShowPanel();

@@ -277,6 +277,8 @@ public class KMPlayer : MonoBehaviour
     {
         if (event_KMPlayer_AllDataChanged != null)
             event_KMPlayer_AllDataChanged();
+        if (event_KMPlayer_CoinsCountChanged != null)
+            event_KMPlayer_CoinsCountChanged();
     }
     #endregion
 

@@ -114,8 +114,6 @@ public class KMPowerupManager : MonoBehaviour
 
         KMPowerup powerup = powerupGO.GetComponent<KMPowerup>();
         powerup.level = _powerupLevel;
-        // Activated before the old timed power-up is removed, so both run briefly together.
-        powerup.ActivatePowerup();
 
         // A positive duration for the level makes it the timed power-up; otherwise it stays until
         // ClearPowerups.
@@ -134,6 +132,8 @@ public class KMPowerupManager : MonoBehaviour
                     event_KMPowerupManager_powerupExpired();
                 }
             }
+            // Activated only after the running one is deactivated, so that cannot undo this one.
+            powerup.ActivatePowerup();
             _activePowerup = powerup;
             KMUpsightManager.instance.ActivatePowerupEvent(_activePowerup._id, _powerupLevel);
             if (event_KMPowerupManager_powerupActivated != null)
@@ -143,6 +143,7 @@ public class KMPowerupManager : MonoBehaviour
             
         } else
         {
+            powerup.ActivatePowerup();
             _passivePowerups.Add(powerup);
         }
     }

@@ -141,7 +141,7 @@ public class KMStage : MonoBehaviour
         }
         foreach (KMPowerup powerupPF in KMPowerupManager.instance._powerupPFs)
         {
-            if (powerupPF._isCollectible)
+            if (powerupPF._isCollectible && KMPlayer.instance.HasPowerup(powerupPF._id))
             {
                 GameObject floatingPowerup = SpawnInBand(KMPowerupManager.instance._floatingPowerupPF.gameObject, powerupPF._minimalDepth, powerupPF._maximalDepth);
                 floatingPowerup.GetComponent<KMFloatingPowerup>().powerupPF = powerupPF;

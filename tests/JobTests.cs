@@ -71,12 +71,15 @@ public class JobTests : SceneTest
         Assert.True(KMImportantObjects.instance.hook.transform.position.y < y);
         Shows("== screen: MainMenuPanel", Do("key Escape", "wait 1", "tap Quit", "wait 2", "screen"));
         Assert.False(KMApplicationSettings.instance.isMusicEnabled);
+        Do("tap Play");
+        RunUntil(() => panel is KMGameplayTweenedPanel, 10);
     }
 
     [Fact]
     public void ACaughtPowerupCountsDownExpiresAndItsButtonUsesItUnderWater()
     {
         StartGame();
+        Do("tap Shop", "wait 1", "tap FreeCoins", "tap 2/Buy", "tap Back", "wait 1");
         DiveUnderWater();
         KMHook hook = KMImportantObjects.instance.hook;
         Object.FindObjectsOfType<KMFloatingPowerup>().First(f => f.powerupPF._id == "Magnet").transform.position = hook.transform.position;
@@ -284,6 +287,7 @@ public class JobTests : SceneTest
     public void ProgressIsSavedLocallyAndRemotelyAndMergedAsAUnion()
     {
         StartGame();
+        KMPlayer.instance.AddCoins(100);
         PlayRound();
         int highScore = KMPlayer.instance.highScore;
         File.Delete(_prefsPath);
@@ -292,7 +296,8 @@ public class JobTests : SceneTest
         StartGame();
         Assert.Equal(highScore, KMPlayer.instance.highScore);
         Assert.True(KMPlayer.instance.IsUnlocked("local_only"));
-        Shows("== screen: MainMenuPanel", Do("tap Statistics", "wait 1", "key Escape", "wait 1", "screen"));
+        Shows("ShopCoins=" + KMPlayer.instance.coinsCount, Do("tap Shop", "wait 1", "screen"));
+        Shows("== screen: MainMenuPanel", Do("key Escape", "wait 1", "screen"));
         Shows("the game quit", Do("key Escape"));
         Restart();
         Assert.Equal(highScore, PlayerPrefs.GetInt("HighScore"));

@@ -183,6 +183,7 @@ public class RuleTests : SceneTest
         manager.ActivatePowerup("Multiplier", KMPowerup.Level.UPGRADE1);
         Assert.Equal(multiplier + 2, session.totalScoreMultiplier);
         manager.ActivatePowerup("DoubleOrNothing", KMPowerup.Level.BASIC);
+        manager.ActivatePowerup("DoubleOrNothing", KMPowerup.Level.BASIC);
         Assert.Equal(2, session.toyPointsMultiplier);
         manager.ActivatePowerup("Shower", KMPowerup.Level.BASIC);
         Assert.Equal(1, session.toyPointsMultiplier);
@@ -214,12 +215,15 @@ public class RuleTests : SceneTest
         Assert.All(stage.toys.Take(Balancing.stage._toysThrownDown), t => Assert.True(t.transform.position.y > 0));
         Assert.All(stage.coins, c => Assert.InRange(-c.transform.position.y, c._minimalDepth, c._maximalDepth));
         Assert.Equal(3, Object.FindObjectsOfType<KMMine>().Length);
-        Assert.Equal(6, Object.FindObjectsOfType<KMFloatingPowerup>().Length);
+        Assert.Empty(Object.FindObjectsOfType<KMFloatingPowerup>());
+        KMPlayer.instance.AddCoins(50);
+        KMPlayer.instance.UpgradePowerUp("Magnet");
         stage.DropSomeToys();
         stage.RestartStage();
         Engine.Frame();
         Assert.Equal(toys, stage.toys.Count);
         Assert.Equal(3, Object.FindObjectsOfType<KMMine>().Length);
+        Assert.Equal("Magnet", Object.FindObjectsOfType<KMFloatingPowerup>().Single().powerupPF._id);
     }
 
     [Fact]
