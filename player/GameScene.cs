@@ -468,14 +468,10 @@ public static class GameScene
         sounds._hookSpeedUpSound = Sound(sounds.gameObject, "HookSpeedUp");
         sounds._hookSpeedDownSound = Sound(sounds.gameObject, "HookSpeedDown");
         KMMusicPlayer music = Add<KMMusicPlayer>("Music", null);
-        music._mainMenuMusic = Sound(music.gameObject, "MainMenuMusic", 60);
-        music._downMenuMusic = Sound(music.gameObject, "DivingMusic", 60);
-        music._upMenuMusic = Sound(music.gameObject, "AscendingMusic", 60);
-        music._underwaterAmbient = Sound(music.gameObject, "UnderwaterAmbient", 60);
-        foreach (AudioSource source in music.GetComponentsInChildren<AudioSource>())
-        {
-            source.loop = true;
-        }
+        music._mainMenuMusic = Sound(music.gameObject, "MainMenuMusic");
+        music._downMenuMusic = Sound(music.gameObject, "DivingMusic");
+        music._upMenuMusic = Sound(music.gameObject, "AscendingMusic");
+        music._underwaterAmbient = Sound(music.gameObject, "UnderwaterAmbient");
 
         Add<KMGameCenterManager>("GameCenterManager", null);
         KMIAPManager iapManager = Add<KMIAPManager>("IAPManager", null);

@@ -25,14 +25,6 @@ public class KMUpsightManager : MonoBehaviour
         }
     }
 
-    public static KMUpsightManager existingInstance
-    {
-        get
-        {
-            return _instance;
-        }
-    }
-
     void Awake()
     {
         _instance = this;

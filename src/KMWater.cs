@@ -30,10 +30,6 @@ public class KMWater : MonoBehaviour
 
     public bool isDraining
     {
-        get
-        {
-            return _isDraining;
-        }
         set
         {
             _isDraining = value;

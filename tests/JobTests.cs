@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of GUIDE.md, played through the player's commands on the game's scene.</summary>
+/// <summary>One test a job of ../shared/GUIDE.md, played through the player's commands on the game's scene.</summary>
 public class JobTests : SceneTest
 {
     [Fact]
@@ -151,6 +151,7 @@ public class JobTests : SceneTest
         Shows("AchievementName=Stronger", Do("wait 5", "screen"));
         string list = Do("key Escape", "wait 1", "tap Achievements", "wait 1", "screen");
         Shows("1 strong_hook: Name=Stronger", list);
+        Assert.Equal(0, KMPlayer.instance.coinsCount);
         Do("tap 1 strong_hook/Collect");
         Assert.Equal(100, KMPlayer.instance.coinsCount);
         Assert.Contains("strong_hook", KMPlayer.instance.completedAchievements);

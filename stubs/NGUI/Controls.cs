@@ -90,12 +90,11 @@ public class UICamera : MonoBehaviour
     public bool useController = true;
 }
 
-/// <summary>Plays frames at framesPerSecond on the unscaled clock, naming the sprite namePrefix + frame.</summary>
+/// <summary>Plays frames at framesPerSecond on the unscaled clock.</summary>
 public class UISpriteAnimation : MonoBehaviour
 {
     public int framesPerSecond = 30;
     public bool loop = true;
-    public string namePrefix = "";
     [SerializeField] private int mFrames = 1;
     [SerializeField] private int mIndex;
     [SerializeField] private float mTime;
@@ -117,7 +116,6 @@ public class UISpriteAnimation : MonoBehaviour
         mActive = true;
         mIndex = 0;
         mTime = 0f;
-        ShowFrame();
     }
 
     private void Update()
@@ -136,19 +134,6 @@ public class UISpriteAnimation : MonoBehaviour
                 mIndex = 0;
                 mActive = loop;
             }
-        }
-        if (mActive)
-        {
-            ShowFrame();
-        }
-    }
-
-    private void ShowFrame()
-    {
-        UISprite sprite = GetComponent<UISprite>();
-        if (sprite != null && !string.IsNullOrEmpty(namePrefix))
-        {
-            sprite.spriteName = namePrefix + mIndex;
         }
     }
 }

@@ -82,14 +82,4 @@ public class BetterList<T>
     {
         return items.Remove(item);
     }
-
-    public void Clear()
-    {
-        items.Clear();
-    }
-
-    public List<T>.Enumerator GetEnumerator()
-    {
-        return items.GetEnumerator();
-    }
 }

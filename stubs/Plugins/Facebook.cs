@@ -30,11 +30,6 @@ public static class FB
         get { return _userId != ""; }
     }
 
-    public static string UserId
-    {
-        get { return _userId; }
-    }
-
     public static void PublishInstall(FacebookDelegate callback)
     {
         Engine.Record("facebook: install published true");

@@ -4,8 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum GPBoardTimeSpan { ALL_TIME, TODAY, WEEK }
-public enum GPCollectionType { GLOBAL, FRIENDS }
+public enum GPBoardTimeSpan { ALL_TIME }
+public enum GPCollectionType { GLOBAL }
 
 public class GooglePlayerTemplate
 {

@@ -114,19 +114,16 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public Vector2 center { get { return offset; } set { offset = value; } }
     }
 
     public class CircleCollider2D : Collider2D
     {
         public float radius = 0.5f;
-        public Vector2 center { get { return offset; } set { offset = value; } }
     }
 
     public struct ContactPoint2D
     {
         public Vector2 point;
-        public Vector2 normal;
     }
 
     public class Collision2D
@@ -137,12 +134,9 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 size = Vector3.one;
-        public Vector3 center;
     }
 }

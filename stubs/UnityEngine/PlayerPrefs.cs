@@ -14,7 +14,6 @@ namespace UnityEngine
         internal sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -33,19 +32,16 @@ namespace UnityEngine
         internal static void Reset() { s_Store = null; }
 
         public static void SetInt(string key, int value) { DeleteKey(key); store.ints[key] = value; }
-        public static void SetFloat(string key, float value) { DeleteKey(key); store.floats[key] = value; }
         public static void SetString(string key, string value) { DeleteKey(key); store.strings[key] = value; }
 
         public static int GetInt(string key, int defaultValue = 0) { return store.ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { return store.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return store.strings.TryGetValue(key, out string v) ? v : defaultValue; }
 
-        public static bool HasKey(string key) { return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key); }
+        public static bool HasKey(string key) { return store.ints.ContainsKey(key) || store.strings.ContainsKey(key); }
 
         public static void DeleteKey(string key)
         {
             store.ints.Remove(key);
-            store.floats.Remove(key);
             store.strings.Remove(key);
         }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return Engine.Step; } }
         public static float unscaledTime { get { return (float)Engine.unscaledTime; } }
         public static float unscaledDeltaTime { get { return Engine.Step; } }
-        public static int frameCount { get { return Engine.frameCount; } }
     }
 
     public static class Application

@@ -13,14 +13,12 @@ namespace UnityEngine
         internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-        public string url;
         public string error;
         public byte[] bytes = new byte[0];
         public bool isDone { get { return true; } }
@@ -31,7 +29,6 @@ namespace UnityEngine
         /// GET, or POST of the form as application/x-www-form-urlencoded.
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             string server = Environment.GetEnvironmentVariable("KM_SERVER_URL");
             if (string.IsNullOrEmpty(server))
             {
@@ -57,7 +54,5 @@ namespace UnityEngine
             }
             Engine.Record("www: " + (form == null ? "GET " : "POST ") + new Uri(url).AbsolutePath + (error == null ? " ok" : " failed: " + error));
         }
-
-        public void Dispose() { }
     }
 }
