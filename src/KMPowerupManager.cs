@@ -132,7 +132,7 @@ public class KMPowerupManager : MonoBehaviour
                     event_KMPowerupManager_powerupExpired();
                 }
             }
-            // Activated only after the running one is deactivated, so that cannot undo this one.
+            // Activated only after the running one is deactivated, so its deactivation cannot undo this one.
             powerup.ActivatePowerup();
             _activePowerup = powerup;
             KMUpsightManager.instance.ActivatePowerupEvent(_activePowerup._id, _powerupLevel);
