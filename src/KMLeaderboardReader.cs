@@ -22,13 +22,14 @@ class KMLeaderboardReader {
         form.AddField("sortby", "topscore");
         WWW www = new WWW("http://203.0.113.10:3001/top", form);
 		
-		// Polls once a second until the request finishes, then only logs the result.
+		// Polls once a second until the request finishes, then logs the result and releases the request.
 		while(!www.isDone) {
 			yield return new WaitForSeconds(1f);
 		}
 		
 		Debug.Log(www.isDone);
 		Debug.Log(www.text);
+		www.Dispose();
 	}
 	
 	/// <summary>

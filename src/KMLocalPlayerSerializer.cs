@@ -177,11 +177,14 @@ internal class KMLocalPlayerSerializer : KMPlayerSerializer
 				KMMission mission = KMMissionsManager.instance.currentMissions[i];
 				PlayerPrefs.SetInt(MissionStateKey+i,mission.isDone?1:0);
 				// A parameter is stored only for single-value missions. Load checks HasKey before
-				// reading it. A key left from an earlier save stays in place and is read back
-				// again.
+				// reading it, so a key left from an earlier save is deleted.
 				if(mission.GetValuesCount()==1)
                 {
 					PlayerPrefs.SetInt(MissionParameterKey+i,mission.GetMissionValue(0));
+				}
+				else
+				{
+					PlayerPrefs.DeleteKey(MissionParameterKey+i);
 				}
 			}
 		}

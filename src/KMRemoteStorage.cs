@@ -139,8 +139,15 @@ class KMRemoteStorage
 			KMPlayer.instance.imageChallenge.data = unifiedImageChallengeData;
 			KMMissionsManager.instance.data = unifiedMissionsData;
 		}
-		catch
+		catch (System.Exception exception)
 		{
+			// A reply of another shape is not merged, so loading does not report it as finished.
+			Debug.LogError(exception);
+			yield break;
+		}
+		finally
+		{
+			www.Dispose();
 		}
 		
 		KMPlayer.instance.NotifyAllDataChanged();
@@ -345,6 +352,7 @@ class KMRemoteStorage
             {
                 yield return new WaitForEndOfFrame();
             }
+            www.Dispose();
         }
 
         if (event_KMRemoteStorage_FinishedSaving != null)

@@ -59,16 +59,20 @@ public class Server : MonoBehaviour
 			yield return null;
 		}
 
-		// A timed-out or failed request logs and ends without calling the callback, so callers
-		// never hear of failures.
+		// A timed-out or failed request logs and calls the callback with null, as a reply that is
+		// not a JSON object does.
 		if( !res.isDone || !string.IsNullOrEmpty( res.error ) )
 		{
 			Debug.LogError( "Load Failed: " + res.error );
+			res.Dispose();
+			if( callback != null )
+				callback( null );
 			yield break;
 		}
 
 		// A reply whose top level is not a JSON object reaches the callback as null.
 		Hashtable response = KMMiniJSON.jsonDecode( res.text ) as Hashtable;
+		res.Dispose();
 
 		if( callback != null )
 			callback( response );
@@ -92,10 +96,14 @@ public class Server : MonoBehaviour
 		if( !res.isDone || !string.IsNullOrEmpty( res.error ) )
 		{
 			Debug.LogError( "Load Failed" );
+			res.Dispose();
+			if( callback != null )
+				callback( null );
 			yield break;
 		}
 
 		Hashtable response = KMMiniJSON.jsonDecode( res.text ) as Hashtable;
+		res.Dispose();
 
 		if( callback != null )
 			callback( response );

@@ -309,12 +309,15 @@ public class RuleTests : SceneTest
         ConnectionManager.Login(answer => login = answer);
         Hashtable top = null;
         Server.Request("http://server.example/top", answer => top = answer);
+        bool failed = false;
+        Server.Request("http://server.example/none", new Params(), answer => failed = answer == null);
         bool fired = false;
         Timer.Create().Initialize("timer", 0, () => fired = true);
         KMPlayer.instance.StartCoroutine(KMLeaderboardReader.ReadScores());
         Engine.Run(0.2f);
         Assert.Equal("ok", login["result"]);
         Assert.IsType<ArrayList>(top["scores"]);
+        Assert.True(failed);
         Assert.True(fired);
         Assert.Null(GameObject.Find("timer"));
         Shows("log: {\"scores\":[]}", Do("screen"));

@@ -26,6 +26,9 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null) { }
 
+        /// The request ended in the constructor, so only its kept response is released.
+        public void Dispose() { bytes = null; }
+
         /// GET, or POST of the form as application/x-www-form-urlencoded.
         public WWW(string url, WWWForm form)
         {
