@@ -58,7 +58,7 @@ public class ImageChallenge {
 	}
 
 	private KMSpecialToy _specialToyPF;
-	private Data _data;
+	private Data _data = new Data(true);
 	
 	public delegate void ImageChallenge_Completed(KMSpecialToy specialToyPF);
 	public event ImageChallenge_Completed event_ImageChallenge_Completed;

@@ -16,7 +16,7 @@ public class KMCollectCoinsMission : KMCollectItemMission
     private void OnDestroy()
     {
         // to hide that destroy error on shutdown lets use existing instance
-        if (KMImportantObjects.existingInstance != null)
+        if (KMImportantObjects.existingInstance != null && KMImportantObjects.existingInstance.hook)
         {
             KMImportantObjects.existingInstance.hook._itemCollector.event_KMHook_CoinCaught -= new KMItemCollector.KMHook_CoinCaught(handler_KMHook_CoinCaught);
         }

@@ -11,7 +11,10 @@ public class KMCollectToysMission : KMCollectItemMission
     }
     private void OnDestroy()
     {
-        KMImportantObjects.instance.hook._itemCollector.event_KMHook_ToyCaught -= new KMItemCollector.KMHook_ToyCaught(handler_KMHook_ToyCaught);
+        if (KMImportantObjects.existingInstance != null && KMImportantObjects.existingInstance.hook)
+        {
+            KMImportantObjects.existingInstance.hook._itemCollector.event_KMHook_ToyCaught -= new KMItemCollector.KMHook_ToyCaught(handler_KMHook_ToyCaught);
+        }
     }
     
     private void handler_KMHook_ToyCaught(KMToy toy)

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Marks a caught toy with the points it gives.
+/// Marks a caught toy with the points its catch added.
 /// </summary>
 public class KMCollectedToy : MonoBehaviour
 {

@@ -309,9 +309,8 @@ public class KMGameSession {
 
 	void handler_KMItemCollector_ToyFreed(KMCollectedToy collectedToy)
 	{
-		// Subtracts using the current toy multiplier, not the one in force when the toy was
-		// caught, so points can drift if the multiplier changed meanwhile.
-		_collectedPoints -= collectedToy._points * _toyPointsMultiplier;
+		// The collected toy keeps the points its catch added, under the multiplier then in force.
+		_collectedPoints -= collectedToy._points;
 		if( event_KMGameSession_PointsCountChanged != null )
 		{
 			event_KMGameSession_PointsCountChanged();

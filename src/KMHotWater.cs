@@ -10,7 +10,8 @@ public class KMHotWater : KMPowerup
     private List<KMToy> affectedToys = new List<KMToy>();
     /// <summary>
     /// Bubble pools are static, so every instance shares the bubbles built by PrepareResources on
-    /// the prefabs; each call appends another _bubblesToUse entries.
+    /// the prefabs; each call drops the bubbles a scene load destroyed and appends another
+    /// _bubblesToUse entries.
     /// </summary>
     private static List<GameObject> _hotBubbleGOs = new List<GameObject>();
     private static List<UITexture> _hotBubbleSprites = new List<UITexture>();
@@ -120,6 +121,8 @@ public class KMHotWater : KMPowerup
 
     public override void PrepareResources()
     {
+        _hotBubbleGOs.RemoveAll(bubble => bubble == null);
+        _hotBubbleSprites.RemoveAll(sprite => sprite == null);
         GameObject OriginalContainer = KMStage.instance._leftHotWaterTransform.parent.gameObject;
         for (int iterator = 0; iterator != _bubblesToUse; iterator++)
         {

@@ -137,9 +137,7 @@ public class KMIdleAnimationPlayer : MonoBehaviour
 				yield return new WaitForEndOfFrame();
 			}
 			_isPlaying = true;
-			// The index is drawn over the idle count but used on the action arrays, so the action
-			// arrays must be at least that long.
-			nextAnimationIndex = UnityEngine.Random.Range(0, _idleHeadAnimations.Length);
+			nextAnimationIndex = UnityEngine.Random.Range(0, _actionHeadAnimations.Length);
 			for (int index3 = 0; index3 != _actionHeadAnimations.Length; index3++)
 			{
 				if (index3 == nextAnimationIndex)

@@ -13,7 +13,8 @@ public class KMInvokeParticles : MonoBehaviour
 
 	void Start()
 	{
-		if (_particleSystems == null)
+		// Rebuilt when a scene load or a destroyed parent took any pooled system with it.
+		if (_particleSystems == null || System.Array.Exists(_particleSystems, pooled => pooled == null))
 		{
 			_particleSystems = new ParticleSystem[10];
 			

@@ -61,7 +61,7 @@ public class KMItemCollector : MonoBehaviour
                 // alive.
                 toy._hookedPoint = null;
                 KMCollectedToy kmCollectedToy = collectedToy.gameObject.AddComponent<KMCollectedToy>();
-                kmCollectedToy._points = toy._points;
+                kmCollectedToy._points = toy._points * KMPlayer.instance.gameSession.toyPointsMultiplier;
                 Destroy(toy.gameObject);
                 UISprite spriteOnCollectedToy = collectedToy.GetComponentInChildren<UISprite>();
                 spriteOnCollectedToy.depth = currentDepth;

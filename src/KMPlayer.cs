@@ -144,7 +144,6 @@ public class KMPlayer : MonoBehaviour
             if (_imageChallenge == null)
             {
                 _imageChallenge = new ImageChallenge();
-                _imageChallenge.data = new ImageChallenge.Data(true);
                 _imageChallenge.event_ImageChallenge_Completed += handler_ImageChallenge_Completed;
             }
             return _imageChallenge;

@@ -54,6 +54,7 @@ public class KMToy : MonoBehaviour
             if (sprite == null)
             {
                 Debug.LogError(name);
+                return;
             }
             sprite.depth = value;
         }

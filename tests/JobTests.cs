@@ -26,7 +26,12 @@ public class JobTests : SceneTest
     [Fact]
     public void ARoundEndsOnTheGameOverPanelWithThePointsItsCatchesGive()
     {
+        // A character with fewer action clips than idle ones idles on the menu, then tosses the hook.
+        KMIdleAnimationPlayer character = Object.FindObjectOfType<KMIdleAnimationPlayer>();
+        character._actionHeadAnimations = character._actionHeadAnimations.Take(1).ToArray();
+        character._actionBodyAnimations = character._actionBodyAnimations.Take(1).ToArray();
         StartGame();
+        Do("wait 30");
         string round = PlayRound();
         KMGameSession session = KMPlayer.instance.gameSession;
         Assert.True(session.collectedLightToys + session.collectedMediumToys + session.collectedHeavyToys > 0);
