@@ -83,11 +83,16 @@ public class GameController : MonoBehaviour
         if (KMPlayer.existingInstance != null)
         {
             KMPlayer.instance.event_KMPlayer_PowerupLevelChanged -= new KMPlayer.KMPlayer_PowerupLevelChanged(handler_KMPlayer_PowerupLevelChanged);
+            KMPlayer.instance.event_KMPlayer_AllDataChanged -= new KMPlayer.KMPlayer_AllDataChanged(handler_KMPlayer_AllDataChanged);
         }
-        // StartConnecting and FinishedLoading stay subscribed here; only Connected and
-        // Disconnected are removed.
+        KMPlayerSerializer.event_KMPlayerSerializer_FinishedLoading -= new KMPlayerSerializer.KMPlayerSerializer_FinishedLoading(handler_KMPlayerSerializer_FinishedLoading);
+        if (KMAchievementManager.instance != null)
+        {
+            KMAchievementManager.instance.event_KMAchievementManager_AchievementMetRequirements -= new KMAchievementManager.KMAchievementManager_AchievementMetRequirements(handler_KMAchievementManager_AchievementMetRequirements);
+        }
         if (KMGameCenterManager.existingInstance != null)
         {
+            KMGameCenterManager.existingInstance.event_KMGameCenterManager_StartConnecting -= new KMGameCenterManager.KMGameCenterManager_StartConnecting(handler_KMGameCenterManager_StartConnecting);
             KMGameCenterManager.existingInstance.event_KMGameCenterManager_Connected -= new KMGameCenterManager.KMGameCenterManager_Connected(handler_KMGameCenterManager_Connected);
             KMGameCenterManager.existingInstance.event_KMGameCenterManager_Disconnected -= new KMGameCenterManager.KMGameCenterManager_Disconnected(handler_KMGameCenterManager_Disconnected);
         }

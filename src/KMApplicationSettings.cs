@@ -39,6 +39,14 @@ public class KMApplicationSettings
         }
     }
 
+    public static KMApplicationSettings existingInstance
+    {
+        get
+        {
+            return _instance;
+        }
+    }
+
     public bool isMusicEnabled
     {
         get

@@ -58,9 +58,10 @@ public class KMGameOverPanel : KMTweenedPanel
 
 	private void OnDestroy()
 	{
-		if (KMPlayer.existingInstance != null)
+		if (KMApplicationSettings.existingInstance != null)
 		{
-			KMApplicationSettings.instance.event_KMApplicationSettings_SFXEnabled -= handler_KMApplicationSettings_SFXChanged;
+			KMApplicationSettings.existingInstance.event_KMApplicationSettings_SFXEnabled -= handler_KMApplicationSettings_SFXChanged;
+			KMApplicationSettings.existingInstance.event_KMApplicationSettings_Loaded -= handler_KMApplicationSettings_Loaded;
 		}
 	}
 
@@ -175,8 +176,8 @@ public class KMGameOverPanel : KMTweenedPanel
 
         // save progress
         GameController.instance.playerSerializer.Save();
-        // Re-enabled here right after saving, although CheckMissions enables it again at its end.
-        _buyButton.collider.enabled = true;
+        // Kept off after saving; CheckMissions enables it again at its end.
+        _buyButton.collider.enabled = false;
 
         KMUpsightManager.instance.GameOverPlaceholder();
 
@@ -470,7 +471,8 @@ public class KMGameOverPanel : KMTweenedPanel
             // window opens instead.
             if (_offeredPowerup._prices[(int)_offeredPowerupLevel] <= KMPlayer.instance.coinsCount)
             {
-                _buyButton.collider.enabled = true;
+                // Off until the CheckMissions started below enables it again.
+                _buyButton.collider.enabled = false;
 
                 KMSoundFXPlayer.instance.PlaySpendingSound();
 

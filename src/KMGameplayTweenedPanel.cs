@@ -149,11 +149,11 @@ public class KMGameplayTweenedPanel : KMTweenedPanel
 
     void OnDestroy()
     {
-        // The power-up caught event is subscribed in Awake but not removed here.
         KMIdleAnimationPlayer.event_KMIdleAnimationPlayer_StoppedPlaying -= handler_KMIdleAnimationPlayer_StoppedPlaying;
         _gameplay.event_KMGameplay_HookReturned -= handler_KMGameplay_HookReturned;
         KMImportantObjects.instance.hookController.event_KMHookController_hookReachedDepth -= handler_KMHookController_hookReachedDepth;
         KMImportantObjects.instance.hookController.event_KMHookController_hookStartedAscending -= handler_KMHookController_hookStartedAscending;
+        KMImportantObjects.instance.hook._itemCollector.event_KMHook_PowerupCaught -= handler_KMHook_PowerupCaught;
     }
 
     /// <summary>
@@ -587,14 +587,14 @@ public class KMGameplayTweenedPanel : KMTweenedPanel
 
 
     /// <summary>
-    /// GetKey is true on every frame the key is held. Pause and resume calls disable input, which
-    /// stops repeats until input is enabled again.
+    /// GetKeyDown is true only on the frame the key goes down, so a held key pauses or resumes
+    /// once.
     /// </summary>
     void Update()
     {
         if (KMPanelController.instance.isInputEnabled() && (KMPanelController.instance.actualPanel == this))
         {
-            if ((Input.GetKey(KeyCode.Escape)) || (Input.GetKey(KeyCode.Z)))
+            if ((Input.GetKeyDown(KeyCode.Escape)) || (Input.GetKeyDown(KeyCode.Z)))
             {
                 if (_state == GameplayState.Playing)
                 {

@@ -27,12 +27,10 @@ public class KMMusicPlayer : MonoBehaviour {
         if (KMImportantObjects.existingInstance != null) {
             KMImportantObjects.existingInstance.hook.event_KMHook_MoveDirectionChanged -= handler_KMHook_MoveDirectionChanged;
         }
-        // The settings handlers are removed only when a KMPlayer still exists, even though they
-        // were added on KMApplicationSettings.
-        if (KMPlayer.existingInstance != null) {
-            KMApplicationSettings.instance.event_KMApplicationSettings_Loaded       -= handler_KMApplicationSettings_Loaded;
-            KMApplicationSettings.instance.event_KMApplicationSettings_MusicEnabled -= handler_KMApplicationSettings_MusicChanged;
-            KMApplicationSettings.instance.event_KMApplicationSettings_SFXEnabled   -= handler_KMApplicationSettings_SFXChanged;
+        if (KMApplicationSettings.existingInstance != null) {
+            KMApplicationSettings.existingInstance.event_KMApplicationSettings_Loaded       -= handler_KMApplicationSettings_Loaded;
+            KMApplicationSettings.existingInstance.event_KMApplicationSettings_MusicEnabled -= handler_KMApplicationSettings_MusicChanged;
+            KMApplicationSettings.existingInstance.event_KMApplicationSettings_SFXEnabled   -= handler_KMApplicationSettings_SFXChanged;
         }
     }
 

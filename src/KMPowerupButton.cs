@@ -33,6 +33,23 @@ public class KMPowerupButton : MonoBehaviour
         KMImportantObjects.instance.hook._itemCollector.event_KMHook_PowerupCaught += new KMItemCollector.KMHook_PowerupCaught(handler_KMHook_PowerupCaught);
     }
 
+    private void OnDestroy()
+    {
+        KMPowerupManager.event_KMPowerupManager_powerupActivated -= new KMPowerupManager.KMPowerupManager_powerupActivated(handler_KMPowerupManager_powerupActivated);
+        KMPowerupManager.event_KMPowerupManager_powerupExpired -= new KMPowerupManager.KMPowerupManager_powerupExpired(handler_KMPowerupManager_powerupExpired);
+        KMPowerupManager.event_KMPowerupManager_timeUpdated -= new KMPowerupManager.KMPowerupManager_timeUpdated(handler_KMPowerupManager_timeUpdated);
+        if (KMPlayer.existingInstance != null)
+        {
+            KMPlayer.existingInstance.event_KMPlayer_PowerupsChanged -= new KMPlayer.KMPlayer_PowerupsChanged(handler_KMPlayer_PowerupsChanged);
+            KMPlayer.existingInstance.event_KMPlayer_AllDataChanged -= new KMPlayer.KMPlayer_AllDataChanged(handler_KMPlayer_AllDataChanged);
+        }
+        if (KMImportantObjects.existingInstance != null && KMImportantObjects.existingInstance.hook)
+        {
+            KMImportantObjects.existingInstance.hook.event_KMHook_MoveDirectionChanged -= new KMHook.KMHook_MoveDirectionChanged(handler_KMHook_MoveDirectionChanged);
+            KMImportantObjects.existingInstance.hook._itemCollector.event_KMHook_PowerupCaught -= new KMItemCollector.KMHook_PowerupCaught(handler_KMHook_PowerupCaught);
+        }
+    }
+
     private void handler_KMHook_PowerupCaught(KMFloatingPowerup floatingPowerup)
     {
         if (floatingPowerup.powerupPF == _powerup)

@@ -164,7 +164,8 @@ public class KMPowerupShopItem : MonoBehaviour
       
       if (KMPlayer.instance.HasPowerup(_powerupID) && KMPlayer.instance.PowerupLevel(_powerupID) == pf._maxLevel)
       {
-         // A maxed power-up shows no price and its buy button stops taking clicks.
+         // A maxed power-up shows no price and its buy button stops taking clicks until a reset
+         // or load redraws it as not maxed.
          _priceLabel.text = string.Empty;
          _buySprite.collider.enabled = false;
       }
@@ -177,6 +178,8 @@ public class KMPowerupShopItem : MonoBehaviour
             price = pf._prices[(int)KMPlayer.instance.PowerupLevel(_powerupID)+1];
          }
          _priceLabel.text = price.ToString();
+         _buySprite.collider.enabled = true;
+         _coinSprite.gameObject.SetActive(true);
       }
 
       UISprite[] sprites = pf.GetComponents<UISprite> ();

@@ -168,7 +168,7 @@ public class KMTweenedPanel : MonoBehaviour
 	{
 		// Only the current panel reacts, and only while input is on; Escape or Z acts as the back
 		// key.
-		if (!KMPanelController.instance.isInputEnabled() || KMPanelController.instance.actualPanel != this || (!Input.GetKey(KeyCode.Escape) && !Input.GetKey(KeyCode.Z)))
+		if (!KMPanelController.instance.isInputEnabled() || KMPanelController.instance.actualPanel != this || (!Input.GetKeyDown(KeyCode.Escape) && !Input.GetKeyDown(KeyCode.Z)))
 		{
 			return;
 		}
@@ -181,8 +181,8 @@ public class KMTweenedPanel : MonoBehaviour
 		}
 		else
 		{
-			// GetKey repeats each frame the key is held, while disabling input during the
-			// transition prevents repeated triggering.
+			// GetKeyDown fires once a press, so a key held through the transition does not go
+			// up again on the parent.
 			_parentPanel.ShowPanel();
 			KMSoundFXPlayer.instance.ButtonClicked();
 		}

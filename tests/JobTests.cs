@@ -177,6 +177,9 @@ public class JobTests : SceneTest
         string maxed = Do("tap 2/Buy", "screen");
         Shows("2: Name=Super magnet | Description=Super magnet: magnet power-up | Maxed=MAXED", maxed);
         Shows("no visible button 2/Buy", Do("tap 2/Buy"));
+        Do("tap Back", "wait 1", "tap Settings", "wait 1", "tap Tester", "wait 1.5", "tap ResetPlayer", "key Escape", "wait 1", "key Escape", "wait 1");
+        Shows("BuyMoreText=Not enough coins", Do("tap Shop", "wait 1", "tap 2/Buy", "wait 1", "screen"));
+        Do("tap CloseBuyMore", "wait 1");
         string tabs = Do("tap PowerUpsTab", "screen");
         Shows("UpgradesTab off, PowerUpsTab on", tabs);
         Shows("PowerUpsText=", tabs);

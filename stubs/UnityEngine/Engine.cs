@@ -138,6 +138,7 @@ namespace UnityEngine
             colliders.RemoveAll(c => c.destroyed);
             routines.RemoveAll(c => c.done);
             invokes.RemoveAll(inv => inv.owner.destroyed);
+            Input.EndFrame();
         }
 
         #region Lifecycle

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): Input (keys held and the accelerometer, set by the
-// host) and KeyCode.
+// Stand-in for the Unity engine (UnityEngine): Input (keys held, keys gone down this frame and the
+// accelerometer, set by the host) and KeyCode.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,17 +16,21 @@ namespace UnityEngine
     public static class Input
     {
         static HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         static Vector3 s_Acceleration;
 
-        public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static Vector3 acceleration { get { return s_Acceleration; } }
 
-        public static void SetKey(KeyCode key, bool held) { if (held) s_Held.Add(key); else s_Held.Remove(key); }
+        public static void SetKey(KeyCode key, bool held) { if (!held) s_Held.Remove(key); else if (s_Held.Add(key)) s_Down.Add(key); }
         public static void SetAcceleration(Vector3 value) { s_Acceleration = value; }
+
+        internal static void EndFrame() { s_Down.Clear(); }
 
         internal static void Reset()
         {
             s_Held.Clear();
+            s_Down.Clear();
             s_Acceleration = Vector3.zero;
         }
     }
