@@ -26,9 +26,6 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null) { }
 
-        /// The request ended in the constructor, so only its kept response is released.
-        public void Dispose() { bytes = null; }
-
         /// GET, or POST of the form as application/x-www-form-urlencoded.
         public WWW(string url, WWWForm form)
         {
@@ -57,5 +54,8 @@ namespace UnityEngine
             }
             Engine.Record("www: " + (form == null ? "GET " : "POST ") + new Uri(url).AbsolutePath + (error == null ? " ok" : " failed: " + error));
         }
+
+        /// The request ended in the constructor, so only its kept response is released.
+        public void Dispose() { bytes = null; }
     }
 }
