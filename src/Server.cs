@@ -12,10 +12,11 @@ public class Server : MonoBehaviour
 	{
 		get {
 			// Created lazily on first request; the object holds the coroutines, so all requests
-			// share it.
+			// share it, and it is kept across scene loads so a running request still calls back.
 			if( instance == null )
 			{
 				instance = new GameObject( "Server" ).AddComponent<Server>();
+				DontDestroyOnLoad( instance.gameObject );
 			}
 
 			return instance;
