@@ -14,12 +14,12 @@ public class KMAchievementManager : MonoBehaviour {
     //---private variables
     private Dictionary<string, KMAchievement> _achievementsDictionary = new Dictionary<string, KMAchievement>();
     //---events
-    public delegate void KMAchievementManager_AchievemenetsChanged();
+    public delegate void KMAchievementManager_AchievementsChanged();
     /// <summary>
     /// Raised after a full reload of player data, once every pending achievement has been
     /// re-checked.
     /// </summary>
-    public event KMAchievementManager_AchievemenetsChanged event_KMAchievementManager_AchievemenetsChanged;
+    public event KMAchievementManager_AchievementsChanged event_KMAchievementManager_AchievementsChanged;
     public delegate void KMAchievementManager_AchievementMetRequirements(string id);
     /// <summary>
     /// Raised once per achievement at the moment its Check first reports it met, carrying that
@@ -100,8 +100,8 @@ public class KMAchievementManager : MonoBehaviour {
                 achievement.Check();
             }
         }
-        if (event_KMAchievementManager_AchievemenetsChanged != null) {
-            event_KMAchievementManager_AchievemenetsChanged();
+        if (event_KMAchievementManager_AchievementsChanged != null) {
+            event_KMAchievementManager_AchievementsChanged();
         }
     }
 

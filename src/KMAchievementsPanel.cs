@@ -12,7 +12,7 @@ public class KMAchievementsPanel : KMTweenedPanel {
 	
 	void Awake() {
 		_achievementManager.event_KMAchievementManager_AchievementMetRequirements += handler_KMAchievementManager_AchievementMetRequirements;
-		_achievementManager.event_KMAchievementManager_AchievemenetsChanged += handler_KMAchievementManager_AchievemenetsChanged;
+		_achievementManager.event_KMAchievementManager_AchievementsChanged += handler_KMAchievementManager_AchievementsChanged;
 		KMPlayer.instance.event_KMPlayer_AchievementCompleted += handler_KMPlayer_AchievementCompleted;
 	}
 	
@@ -50,7 +50,7 @@ public class KMAchievementsPanel : KMTweenedPanel {
 	
 	void OnDestroy () {
 			_achievementManager.event_KMAchievementManager_AchievementMetRequirements -= handler_KMAchievementManager_AchievementMetRequirements;
-			_achievementManager.event_KMAchievementManager_AchievemenetsChanged -= handler_KMAchievementManager_AchievemenetsChanged;
+			_achievementManager.event_KMAchievementManager_AchievementsChanged -= handler_KMAchievementManager_AchievementsChanged;
 		if (KMPlayer.existingInstance != null) {
 			KMPlayer.instance.event_KMPlayer_AchievementCompleted -= handler_KMPlayer_AchievementCompleted;
 		}
@@ -109,7 +109,7 @@ public class KMAchievementsPanel : KMTweenedPanel {
 		_grid.Reposition();
 	}
 	
-	void handler_KMAchievementManager_AchievemenetsChanged ()
+	void handler_KMAchievementManager_AchievementsChanged ()
 	{
 		foreach(var achievementView in _achievementViews) {
 			achievementView.Value.UpdateState();

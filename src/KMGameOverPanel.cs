@@ -319,7 +319,7 @@ public class KMGameOverPanel : KMTweenedPanel
             {
                 // Views already showing done are skipped, so missions completed or skipped earlier
                 // play no sound again.
-                if (_missionViews[i].IsDome() == false)
+                if (_missionViews[i].IsDone() == false)
                 {
                     _missionViews[i].UpdateMissionDetails();
                     

@@ -23,7 +23,7 @@ public class KMMissionView : MonoBehaviour
         UpdateMissionDetails();
     }
 
-    public bool IsDome()
+    public bool IsDone()
     {
         return _doneGO.gameObject.activeInHierarchy;
     }

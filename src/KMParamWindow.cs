@@ -66,83 +66,83 @@ public class KMParamWindow : MonoBehaviour {
 
     GUILayout.BeginHorizontal();
     GUILayout.Label("stage width");
-    string _cage_width_string = GUILayout.TextField(Balancing.stage._widthOfStage.ToString(), 10);
+    string _value_string = GUILayout.TextField(Balancing.stage._widthOfStage.ToString(), 10);
     // TryParse writes into the field every frame; text that does not parse, including an empty
     // field, sets the value to 0.
-    float.TryParse(_cage_width_string, out Balancing.stage._widthOfStage);
+    float.TryParse(_value_string, out Balancing.stage._widthOfStage);
     GUILayout.EndHorizontal();
 
     GUILayout.BeginHorizontal();
     GUILayout.Label("height of single water zone");
-    _cage_width_string = GUILayout.TextField(Balancing.stage._heightOfSingleZone.ToString(), 10);
-    float.TryParse(_cage_width_string, out Balancing.stage._heightOfSingleZone);
+    _value_string = GUILayout.TextField(Balancing.stage._heightOfSingleZone.ToString(), 10);
+    float.TryParse(_value_string, out Balancing.stage._heightOfSingleZone);
     GUILayout.EndHorizontal();
 
     GUILayout.BeginHorizontal();
     GUILayout.Label("water drain time");
-    _cage_width_string = GUILayout.TextField(Balancing.stage._stageDuration.ToString(), 10);
-    float.TryParse(_cage_width_string, out Balancing.stage._stageDuration);
+    _value_string = GUILayout.TextField(Balancing.stage._stageDuration.ToString(), 10);
+    float.TryParse(_value_string, out Balancing.stage._stageDuration);
     GUILayout.EndHorizontal();
 
     GUILayout.Label("HOOKS");
 
-    KMHookPowerup _hookPerfab = KMPowerupManager.instance.powerupPF("Hook") as KMHookPowerup;
+    KMHookPowerup _hookPrefab = KMPowerupManager.instance.powerupPF("Hook") as KMHookPowerup;
     // The loop includes _maxLevel, so each per-level array needs at least (int)_maxLevel + 1
     // entries.
-    for (KMPowerup.Level i = KMPowerup.Level.BASIC; i <= _hookPerfab._maxLevel; ++i) {
+    for (KMPowerup.Level i = KMPowerup.Level.BASIC; i <= _hookPrefab._maxLevel; ++i) {
 
-      GUILayout.Label("Hook:"+_hookPerfab._names[(int)i]);
+      GUILayout.Label("Hook:"+_hookPrefab._names[(int)i]);
 
       GUILayout.BeginHorizontal();
       GUILayout.Label("Toys capacity:");
       // Three characters allow capacities up to 999.
-      _cage_width_string = GUILayout.TextField(_hookPerfab._maxCapacities[(int)i].ToString(), 3);
-      int.TryParse(_cage_width_string, out _hookPerfab._maxCapacities[(int)i]);
+      _value_string = GUILayout.TextField(_hookPrefab._maxCapacities[(int)i].ToString(), 3);
+      int.TryParse(_value_string, out _hookPrefab._maxCapacities[(int)i]);
       GUILayout.EndHorizontal();
 
       GUILayout.BeginHorizontal();
       GUILayout.Label("Ascend speed:");
-      _cage_width_string = GUILayout.TextField(_hookPerfab._ascendSpeed[(int)i].ToString(), 4);
-      float.TryParse(_cage_width_string, out _hookPerfab._ascendSpeed[(int)i]);
+      _value_string = GUILayout.TextField(_hookPrefab._ascendSpeed[(int)i].ToString(), 4);
+      float.TryParse(_value_string, out _hookPrefab._ascendSpeed[(int)i]);
       GUILayout.EndHorizontal();
 
       GUILayout.BeginHorizontal();
       GUILayout.Label("Ascend speed multiplier:");
-      _cage_width_string = GUILayout.TextField(_hookPerfab._ascendSpeedMultiplier[(int)i].ToString(), 4);
-      float.TryParse(_cage_width_string, out _hookPerfab._ascendSpeedMultiplier[(int)i]);
+      _value_string = GUILayout.TextField(_hookPrefab._ascendSpeedMultiplier[(int)i].ToString(), 4);
+      float.TryParse(_value_string, out _hookPrefab._ascendSpeedMultiplier[(int)i]);
       GUILayout.EndHorizontal();
 
 
       GUILayout.BeginHorizontal();
       GUILayout.Label("Descend speed:");
-      _cage_width_string = GUILayout.TextField(_hookPerfab._descendSpeed[(int)i].ToString(), 4);
-      float.TryParse(_cage_width_string, out _hookPerfab._descendSpeed[(int)i]);
+      _value_string = GUILayout.TextField(_hookPrefab._descendSpeed[(int)i].ToString(), 4);
+      float.TryParse(_value_string, out _hookPrefab._descendSpeed[(int)i]);
       GUILayout.EndHorizontal();
 
        GUILayout.BeginHorizontal();
       GUILayout.Label("Descend speed multiplier:");
-      _cage_width_string = GUILayout.TextField(_hookPerfab._descendSpeedMultuplier[(int)i].ToString(), 4);
-      float.TryParse(_cage_width_string, out _hookPerfab._descendSpeedMultuplier[(int)i]);
+      _value_string = GUILayout.TextField(_hookPrefab._descendSpeedMultuplier[(int)i].ToString(), 4);
+      float.TryParse(_value_string, out _hookPrefab._descendSpeedMultuplier[(int)i]);
       GUILayout.EndHorizontal();
     
        GUILayout.BeginHorizontal();
       GUILayout.Label("Side speed:");
-      _cage_width_string = GUILayout.TextField(_hookPerfab._sideSpeed[(int)i].ToString(), 4);
-      float.TryParse(_cage_width_string, out _hookPerfab._sideSpeed[(int)i]);
+      _value_string = GUILayout.TextField(_hookPrefab._sideSpeed[(int)i].ToString(), 4);
+      float.TryParse(_value_string, out _hookPrefab._sideSpeed[(int)i]);
       GUILayout.EndHorizontal();
     }
 
     GUILayout.Label("REELS");
-    KMReelPowerup _reelPerfab = KMPowerupManager.instance.powerupPF("Reel") as KMReelPowerup;
-    for (KMPowerup.Level i = KMPowerup.Level.BASIC; i <= _reelPerfab._maxLevel; ++i) {
+    KMReelPowerup _reelPrefab = KMPowerupManager.instance.powerupPF("Reel") as KMReelPowerup;
+    for (KMPowerup.Level i = KMPowerup.Level.BASIC; i <= _reelPrefab._maxLevel; ++i) {
 
-      GUILayout.Label("Reel:" + _reelPerfab._names[(int)i]);
+      GUILayout.Label("Reel:" + _reelPrefab._names[(int)i]);
 
       GUILayout.BeginHorizontal();
       GUILayout.Label("Depth multiplier ( 0.0 to 3.0 ):");
       // Three characters fit one-decimal values such as 2.5.
-      _cage_width_string = GUILayout.TextField(_reelPerfab._maxDepths[(int)i].ToString(), 3);
-      float.TryParse(_cage_width_string, out _reelPerfab._maxDepths[(int)i]);
+      _value_string = GUILayout.TextField(_reelPrefab._maxDepths[(int)i].ToString(), 3);
+      float.TryParse(_value_string, out _reelPrefab._maxDepths[(int)i]);
       GUILayout.EndHorizontal();
     }
 

@@ -79,7 +79,7 @@ public class KMPowerupManager : MonoBehaviour
         KMPowerupButton.event_KMPowerupButton_PowerupAvailable -= new KMPowerupButton.KMPowerupButton_PowerupAvailable(handler_KMPowerupButton_PowerupAvailable);
     }
 
-    private void handler_KMGameplay_HookReturned(bool gameFi8nishedNormally)
+    private void handler_KMGameplay_HookReturned(bool gameFinishedNormally)
     {
         // Hook return ends every power-up and notifies listeners even if none was active.
         ClearPowerups();

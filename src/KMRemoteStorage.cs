@@ -497,7 +497,7 @@ class KMRemoteStorage
 		
 		bool isFirstAchievement = true;
 		
-		foreach (string achievemetID in KMPlayer.instance.completedAchievements)
+		foreach (string achievementID in KMPlayer.instance.completedAchievements)
 		{
 			if (isFirstAchievement == false)
 			{
@@ -505,7 +505,7 @@ class KMRemoteStorage
 			}
 			
 			stringBuilder.Append('"');
-			stringBuilder.Append(achievemetID);
+			stringBuilder.Append(achievementID);
 			stringBuilder.Append('"');
 			
 			isFirstAchievement = false;

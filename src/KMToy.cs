@@ -260,11 +260,11 @@ public class KMToy : MonoBehaviour
     /// Called by KMRandomBouncer's SendMessageUpwards; pushes away from the bouncer only when under
     /// water.
     /// </summary>
-    void KMRandomBouncer_RandomBounce(object collistionObject)
+    void KMRandomBouncer_RandomBounce(object collisionObject)
     {
         if (_cachedTransform.position.y < KMWater.instance.WaterSurface())
         {
-            Collider2D collider = collistionObject as Collider2D;
+            Collider2D collider = collisionObject as Collider2D;
 
             Vector3 directionToMove = _cachedTransform.position - collider.transform.position;
             directionToMove.Normalize();

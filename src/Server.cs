@@ -114,17 +114,17 @@ public class Server : MonoBehaviour
 	{
 		// Ticks are 100 ns, so dividing by 1000 gives units of 100 µs, not milliseconds or
 		// seconds.
-		long tmestamp = ( DateTime.UtcNow.Ticks - DateTime.Parse( "01/01/1970 00:00:00" ).Ticks ) / 1000;
-		return tmestamp.ToString();
+		long timestamp = ( DateTime.UtcNow.Ticks - DateTime.Parse( "01/01/1970 00:00:00" ).Ticks ) / 1000;
+		return timestamp.ToString();
 	}
 
 	//Timestamp for int, but will error on 2038 year 
 	public static int intTimestamp()
 	{
-		long tmestamp = ( DateTime.UtcNow.Ticks - DateTime.Parse( "01/01/1970 00:00:00" ).Ticks ) / 10000000;
+		long timestamp = ( DateTime.UtcNow.Ticks - DateTime.Parse( "01/01/1970 00:00:00" ).Ticks ) / 10000000;
 		// Dividing by 10,000,000 gives whole seconds; the cast wraps once the count passes
 		// int.MaxValue.
-		return ( int )tmestamp;
+		return ( int )timestamp;
 
 	}
 
