@@ -6,12 +6,11 @@ public class KMTransformFollower : MonoBehaviour
     public UnityEngine.Transform _cameraTopTarget;
 
     private Vector3 _offset;
-    private Vector3 _tempVector;
     private Transform _cachedTransform;
     private float _timeToCatch;
 
-    private float _tempVelocityX;
-    private float _tempVelocityY;
+    private float _velocityX;
+    private float _velocityY;
 
     public UISprite _sinkHoleSprite;
 
@@ -39,13 +38,13 @@ public class KMTransformFollower : MonoBehaviour
 
         // Horizontal margin is 12 times the aspect ratio from each stage edge, so wider screens
         // keep the camera further in; e.g. 16:9 gives about 21.3.
-        finalPosition.x = Mathf.Clamp(finalPosition.x, -Balancing.stage._widthOfStage / 2 + (float)12 * Screen.width / (float)Screen.height, Balancing.stage._widthOfStage / 2 - (float)12 * Screen.width / (float)Screen.height);
+        finalPosition.x = Mathf.Clamp(finalPosition.x, -Balancing.stage._widthOfStage / 2 + 12f * Screen.width / Screen.height, Balancing.stage._widthOfStage / 2 - 12f * Screen.width / Screen.height);
         finalPosition.y = Mathf.Clamp(finalPosition.y, -Balancing.stage.totalHeightOfWater() + 12 - _sinkHoleSprite.height/50 + 0.1f, _cameraTopTarget.transform.position.y);
 
         Vector3 smoothDampedPosition = Vector3.zero;
-        smoothDampedPosition.x = Mathf.SmoothDamp(_cachedTransform.position.x, finalPosition.x, ref _tempVelocityX, 0.1f);
+        smoothDampedPosition.x = Mathf.SmoothDamp(_cachedTransform.position.x, finalPosition.x, ref _velocityX, 0.1f);
         // X always eases in 0.1 s; Y uses timeToCatch, which defaults to 0 until set.
-        smoothDampedPosition.y = Mathf.SmoothDamp(_cachedTransform.position.y, finalPosition.y, ref _tempVelocityY, _timeToCatch);
+        smoothDampedPosition.y = Mathf.SmoothDamp(_cachedTransform.position.y, finalPosition.y, ref _velocityY, _timeToCatch);
 
         transform.position = smoothDampedPosition;
     }
